@@ -1,0 +1,77 @@
+#!/usr/bin/env bash
+# Builds the site, serves it through start.sh with an empty Mono registry of its own and checks the
+# HTML that the pages write for chosen browsers and platform settings.
+cd "$(dirname "$0")/.." || exit 1
+dotnet build src/ClientDeploy.csproj -nologo -v q || exit 1
+
+export MONO_REGISTRY_PATH=$(mktemp -d)
+./start.sh > "$MONO_REGISTRY_PATH.log" 2>&1 &
+server=$!
+trap 'kill $server; wait $server; rm -rf "$MONO_REGISTRY_PATH" "$MONO_REGISTRY_PATH.log"' EXIT
+for i in $(seq 60); do curl -sf -o /dev/null http://127.0.0.1:8080/check.aspx && break; sleep 1; done
+
+passed=0 failed=0
+# page FILE USER-AGENT: fetches the page with its headers into $html.
+page() { html=$(curl -s -i -A "$2" "http://127.0.0.1:8080/$1"); group="$1 ($2)"; }
+check() {
+    if [ "$1" = "$(grep -qF -- "$2" <<< "$html" && echo has || echo lacks)" ]; then
+        passed=$((passed + 1))
+    else
+        failed=$((failed + 1)); echo "FAIL $group: $1 $2"
+    fi
+}
+# reg KEY NAME VALUE: sets a string value under HKLM\SOFTWARE\Security Systems\KEY.
+reg() {
+    csharp -e "var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@\"SOFTWARE\\Security Systems\\$1\");
+               k.SetValue(\"$2\", \"$3\"); k.Close();"
+}
+
+IE11='Mozilla/5.0 (Windows NT 10.0; Trident/7.0; rv:11.0) like Gecko'
+NOT_SUPPORTED='Ihr Browser unterstützt den Client nicht'
+USE_IE='Bitte verwenden Sie einen aktuellen Internet Explorer.'
+
+# loader.aspx: a supported IE gets the loader control, its codebase and parameters from HKLM.
+page loader.aspx "$IE11"
+check has '<title>ClientDeploy 1,0,0,0 -</title>'
+check has 'Cache-Control: no-cache'
+check has 'Browser IE , Version 11'
+check has "<script>blinkText('textLoaderHeader3')</script>"
+check has 'codebase="Packages/loader.cab"><param name="CanLog" value="True"><param name="IsSSL" value="False"><param name="IsLayerOnStates" value="False"></object>'
+reg 'Platform' ProductVersion 2.5.0.1
+reg 'Platform' LayerOnStates True
+reg 'Platform\ITSec' LogDisabled True
+page loader.aspx "$IE11"
+check has 'codebase="Packages/loader.cab#version=2,5,0,1"><param name="CanLog" value="False"><param name="IsSSL" value="False"><param name="IsLayerOnStates" value="True">'
+
+# loader.aspx: a too old IE gets both browser errors and the reason, but no control.
+page loader.aspx 'Mozilla/4.0 (compatible; MSIE 4.01; Windows 98)'
+check has "$NOT_SUPPORTED"
+check has "$USE_IE"
+check has 'Sie verwenden treten Internet Explorer 4.x'
+check lacks '<object'
+page loader.aspx 'Mozilla/4.0 (compatible; MSIE 5.0; Windows 98)'
+check has 'Sie verwenden Internet Explorer 5.01 oder höher erwartet'
+check lacks '<object'
+
+# loader.aspx: other browsers are named with the version after their token, and get no control.
+page loader.aspx 'Mozilla/5.0 (Windows NT 10.0) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/58.0 Safari/537.36 OPR/45.0.2552.888'
+check has 'Browser Opera , Version 45.0.2552.888'
+check has "$USE_IE"
+check has 'Kein Internet Explorer entdeckt'
+check lacks "$NOT_SUPPORTED"
+check lacks '<object'
+page loader.aspx 'Mozilla/5.0 (Windows NT 10.0) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/52.0 Safari/537.36 Edge/15.15063'
+check has 'Browser Edge , Version 15.15063'
+check has 'Kein Internet Explorer entdeckt'
+check lacks '<object'
+
+# check.aspx: only the three headers, with nothing to blink.
+page check.aspx "$IE11"
+check has 'Bitte warten Sie</font>'
+check has 'Überprüfung der ActiveX Komponente auf dem Client.'
+check has '<p align=center id=><font face="Arial" size="4">Installationen und Prüfungen im Gange'
+check lacks "blinkText('"
+check lacks '<object'
+
+echo "$passed passed, $failed failed"
+[ "$failed" = 0 ]
