@@ -7,12 +7,14 @@ dotnet build src/ClientDeploy.csproj -nologo -v q || exit 1
 export MONO_REGISTRY_PATH=$(mktemp -d)
 ./start.sh > "$MONO_REGISTRY_PATH.log" 2>&1 &
 server=$!
-trap 'kill $server; wait $server; rm -rf "$MONO_REGISTRY_PATH" "$MONO_REGISTRY_PATH.log"' EXIT
+cab=src/Packages/Video_Engine/VE_Loader.cab
+[ -e $cab ] && { echo "$cab is there: the tests need a site without it"; exit 1; }
+trap 'kill $server; wait $server; rm -rf "$MONO_REGISTRY_PATH" "$MONO_REGISTRY_PATH.log" $cab; rmdir -p ${cab%/*} 2>/dev/null' EXIT
 for i in $(seq 60); do curl -sf -o /dev/null http://127.0.0.1:8080/check.aspx && break; sleep 1; done
 
 passed=0 failed=0
-# page FILE USER-AGENT: fetches the page with its headers into $html.
-page() { html=$(curl -s -i -A "$2" "http://127.0.0.1:8080/$1"); group="$1 ($2)"; }
+# page FILE USER-AGENT: fetches the page with its headers into $html, without line breaks and tabs.
+page() { html=$(curl -s -i -A "$2" "http://127.0.0.1:8080/$1" | tr -d '\r\n\t'); group="$1 ($2)"; }
 check() {
     if [ "$1" = "$(grep -qF -- "$2" <<< "$html" && echo has || echo lacks)" ]; then
         passed=$((passed + 1))
@@ -72,6 +74,36 @@ check has 'Überprüfung der ActiveX Komponente auf dem Client.'
 check has '<p align=center id=><font face="Arial" size="4">Installationen und Prüfungen im Gange'
 check lacks "blinkText('"
 check lacks '<object'
+
+# custom.aspx: the Access Engine update only for an installed Access Engine, versioned by CAB-Version.
+page custom.aspx "$IE11"
+check has 'Bitte warten Sie auf das Laden der ActiveX Komponenten'
+check has 'Einige ActiveX Komponenten benötigen höhere Rechte.'
+check lacks '<OBJECT'
+reg 'Platform\InstalledProducts' 'Access Engine' 0
+page custom.aspx "$IE11"
+check lacks 'textAccessEngineUpdate'
+reg 'Platform\InstalledProducts' 'Access Engine' 1
+page custom.aspx "$IE11"
+check has "codebase='./Packages/DlgMgrAX-IE.cab' >"
+reg 'Access Engine\DialogManager' CAB-Version 1.2.3
+page custom.aspx "$IE11"
+check has '<p align=center id=textAccessEngineUpdate><font face="Arial" size="4">Zugriffsmodul-Aktualisierung</font>'
+check has "<script>blinkText('textAccessEngineUpdate')</script><OBJECT"
+check has "codebase='./Packages/DlgMgrAX-IE.cab#version=1,2,3' >"
+check has "</OBJECT><script>blink(false)</script><script>setText('textAccessEngineUpdate', 'Zugriffsmodul-Aktualisierung ist abgeschlossen')</script>"
+
+# custom.aspx: the Video Engine loader once the server holds its cab, versioned by the application.
+mkdir -p ${cab%/*} && touch $cab
+page custom.aspx "$IE11"
+check has "<div id=divUpdateinfo align=center style='font:bold 14px Arial'></div><script>document.all.divUpdateinfo.innerText='Aktualisierung der Komponente <VE_Loader.cab> ...';</script>"
+check has 'codebase="./Packages/Video_Engine/VE_Loader.cab#Version=1,0,0,0"'
+
+# error.aspx: the failure and a link back to loader.aspx.
+page error.aspx "$IE11"
+check has 'Laden der ActiveX Komponenten fehlgeschlagen'
+check has 'Bitte schalten Sie zeitweise den Popup-Blocker aus'
+check has "<a href=\"loader.aspx\" style='color:#ffffff;font:bold 14 Arial'>noch einmal versuchen</a>"
 
 echo "$passed passed, $failed failed"
 [ "$failed" = 0 ]
