@@ -4,11 +4,11 @@
 cd "$(dirname "$0")/.." || exit 1
 dotnet build src/ClientDeploy.csproj -nologo -v q || exit 1
 
+cab=src/Packages/Video_Engine/VE_Loader.cab
+[ -e $cab ] && { echo "$cab is there: the tests need a site without it"; exit 1; }
 export MONO_REGISTRY_PATH=$(mktemp -d)
 ./start.sh > "$MONO_REGISTRY_PATH.log" 2>&1 &
 server=$!
-cab=src/Packages/Video_Engine/VE_Loader.cab
-[ -e $cab ] && { echo "$cab is there: the tests need a site without it"; exit 1; }
 trap 'kill $server; wait $server; rm -rf "$MONO_REGISTRY_PATH" "$MONO_REGISTRY_PATH.log" $cab; rmdir -p ${cab%/*} 2>/dev/null' EXIT
 for i in $(seq 60); do curl -sf -o /dev/null http://127.0.0.1:8080/check.aspx && break; sleep 1; done
 
