@@ -258,9 +258,11 @@ namespace ClientDeploy
             bool retVal = pDefaultRegStatus;
             try
             {
-                RegistryKey regKey = Registry.LocalMachine.OpenSubKey(pRegPath, false);
-                string value = (string)regKey.GetValue(pRegKey, pDefaultRegStatus.ToString());
-                bool.TryParse(value, out retVal);
+                using (RegistryKey regKey = Registry.LocalMachine.OpenSubKey(pRegPath, false))
+                {
+                    string value = (string)regKey.GetValue(pRegKey, pDefaultRegStatus.ToString());
+                    bool.TryParse(value, out retVal);
+                }
             }
             catch
             {

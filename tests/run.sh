@@ -44,6 +44,11 @@ reg 'Platform' LayerOnStates True
 reg 'Platform\ITSec' LogDisabled True
 page loader.aspx "$IE11"
 check has 'codebase="Packages/loader.cab#version=2,5,0,1"><param name="CanLog" value="False"><param name="IsSSL" value="False"><param name="IsLayerOnStates" value="True">'
+# The keys are closed after each read, so a changed setting shows on the next load.
+reg 'Platform' LayerOnStates False
+reg 'Platform\ITSec' LogDisabled False
+page loader.aspx "$IE11"
+check has '<param name="CanLog" value="True"><param name="IsSSL" value="False"><param name="IsLayerOnStates" value="False">'
 
 # loader.aspx: a too old IE gets both browser errors and the reason, but no control.
 page loader.aspx 'Mozilla/4.0 (compatible; MSIE 4.01; Windows 98)'
