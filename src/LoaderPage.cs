@@ -53,19 +53,17 @@ namespace ClientDeploy
 
             try
             {
-                Match match;
-                match = Regex.Match(sUserAgent, sPattern, RegexOptions.IgnoreCase);
+                Match match = Regex.Match(sUserAgent, sPattern, RegexOptions.IgnoreCase);
                 if (match.Success)
                 {
-                    string[] temp;
-                    temp = Regex.Split(sUserAgent, sPattern);
-                    if (temp.Length > 1)
+                    string[] parts = Regex.Split(sUserAgent, sPattern);
+                    if (parts.Length > 1)
                     {
-                        char[] TrimLeft = { ' ', ',', ';' };
-                        string[] temp2 = temp[1].Split(TrimLeft);
-                        if (temp2.Length > 0)
+                        char[] separators = { ' ', ',', ';' };
+                        string[] tokens = parts[1].Split(separators);
+                        if (tokens.Length > 0)
                         {
-                            sResult = temp2[0];
+                            sResult = tokens[0];
                         }
                     }
                 }
@@ -144,7 +142,7 @@ namespace ClientDeploy
 
                     }
                 }
-                // overrite with false as cannot be IE.
+                // overwrite with false as cannot be IE.
                 TrueIEBrowser = false;
                 
                 string o_strVersion = string.Empty;
@@ -211,17 +209,15 @@ namespace ClientDeploy
 
             if (bOutputCodebaseScript)
             {
-                    bool isCompleteLoggingEnabled = true;
-                    bool isLayeringEnabled = false;
                     // Inverted flag: CanLog is true unless LogDisabled reads as "True". A missing
                     // value falls back to false, giving CanLog true.
-                    isCompleteLoggingEnabled = !GetFeatureStatusFromRegistry(
-                        "SOFTWARE\\Security Systems\\Platform\\ITSec\\", "LogDisabled", false);
-                    isLayeringEnabled = GetFeatureStatusFromRegistry("SOFTWARE\\Security Systems\\Platform\\",
-                                                                     "LayerOnStates", false);
+                    bool isCompleteLoggingEnabled = !GetFeatureStatusFromRegistry(
+                        sPlattformBaseRegKey + "ITSec\\", "LogDisabled", false);
+                    bool isLayeringEnabled = GetFeatureStatusFromRegistry(sPlattformBaseRegKey,
+                                                                          "LayerOnStates", false);
                     bool isSSL = false;
                     // IsSSL is true only for https requests.
-                    if (System.Web.HttpContext.Current.Request.Url.Scheme == "https")
+                    if (Request.Url.Scheme == "https")
                         isSSL = true;
                     // bool.ToString yields "True" or "False", which are passed as the param
                     // values.
