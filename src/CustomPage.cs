@@ -35,27 +35,26 @@ namespace ClientDeploy
         /// </summary>
         protected void Output_AccessEngine_Cab()
         {
-            bool AEInstalled = this.GetProductIsInstalledFromRegistry("Access Engine");
-            if (AEInstalled == true)
+            if (GetProductIsInstalledFromRegistry("Access Engine"))
             {
                 string cabversion = GetCabVersionFromRegistry();
-                string CabVersionInLoader = "./Packages/DlgMgrAX-IE.cab";
+                string codebase = "./Packages/DlgMgrAX-IE.cab";
                 // Without a CAB-Version value, the codebase carries no version suffix.
                 if (cabversion.Length > 0)
                 {
                     cabversion = cabversion.Replace('.', ',');
                     string CabVersionLoaderAppend = "#version=" + cabversion;
-                    CabVersionInLoader = CabVersionInLoader + CabVersionLoaderAppend;
+                    codebase = codebase + CabVersionLoaderAppend;
                     
                 }
    
-                string str = "<OBJECT  WIDTH=1 HEIGHT=1 \r\n\t\t\t\t\t\t\t\t\t\t\tclassid='CLSID:BBAE9915-DBAC-4403-8274-74E4DA6BE69D'\r\n\t\t\t\t\t\t\t\t\t\t\tcodebase='" + CabVersionInLoader + "' >\r\n\t\t\t\t\t\t\t\t\t\t    <param name='NoInitialize' value='-1'>\r\n\t\t\t\t\t\t\t\t\t\t  </OBJECT>";
+                string objectTag = "<OBJECT  WIDTH=1 HEIGHT=1 \r\n\t\t\t\t\t\t\t\t\t\t\tclassid='CLSID:BBAE9915-DBAC-4403-8274-74E4DA6BE69D'\r\n\t\t\t\t\t\t\t\t\t\t\tcodebase='" + codebase + "' >\r\n\t\t\t\t\t\t\t\t\t\t    <param name='NoInitialize' value='-1'>\r\n\t\t\t\t\t\t\t\t\t\t  </OBJECT>";
                 CenterText("-", 4);
                 CenterText(LocRM.GetString("AccessEngine_Update"), 4, "textAccessEngineUpdate");
                 // Order matters. Blinking starts before the OBJECT tag, and blink(false) and the
                 // finished text follow it.
                 WriteScriptToClient("blinkText('textAccessEngineUpdate')");
-                Response.Write("\r\n" + str);
+                Response.Write("\r\n" + objectTag);
                 WriteScriptToClient("blink(false)");
                 // The finished text lands inside a single-quoted script string, so it must contain
                 // no single quote.
