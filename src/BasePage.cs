@@ -123,13 +123,13 @@ namespace ClientDeploy
         /// </summary>
         protected void OnPageLoad(object sender, EventArgs e)
         {
-            const int LCID = 1055;
+            const int TurkishLCID = 1055;
             String language = GetLanguageFromRegistry();
             // Gives a specific culture even for a neutral name such as the default "de".
             CultureInfo culture = CultureInfo.CreateSpecificCulture(language);
             // For LCID 1055, only the UI language changes. Number and date formatting keep the
             // thread's existing culture.
-            if (LCID != culture.LCID)
+            if (TurkishLCID != culture.LCID)
             {
                 Thread.CurrentThread.CurrentCulture = culture;
             }
